@@ -32,7 +32,7 @@ public class Add : MonoBehaviour
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		    RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction);
             mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            if(hit.transform != null) 
+            if(hit.transform != null && hit.transform.tag == "UI")
             {
                 int i = 0;
                 foreach(var item in items)

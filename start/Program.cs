@@ -34,6 +34,12 @@ public static class Program
         Engine.scenes.Add(Scenes.Editor);
         Engine.Load(0);
         Engine.Frame();
+        Commands(input);
+    }
+
+    /// <summary>Runs the commands read from input in the scene as it is, until quit or the input's end.</summary>
+    public static void Commands(TextReader input)
+    {
         string line;
         while ((line = input.ReadLine()) != null)
         {
