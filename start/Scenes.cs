@@ -102,7 +102,6 @@ public static class Scenes
         // The palette and the editing buttons move with the camera; a palette entry is clicked through its collider.
         manager.editingUI = Child(camera, "EditingUI", 0, 0, 5);
         Button(manager.editingUI, "Play", manager.StartPhysics);
-        Button(manager.editingUI, "Menu", manager.LoadMainMenu);
         for (int i = 0; i < add.items.Length; i++)
         {
             GameObject entry = Child(manager.editingUI, add.items[i], -7.5f + 1.5f * i, 4);
@@ -110,6 +109,8 @@ public static class Scenes
             entry.AddComponent<BoxCollider2D>().isTrigger = true;
         }
 
+        // Reachable in a run too: FadeMenu restores time for a paused run.
+        Button(canvas, "Menu", manager.LoadMainMenu);
         manager.simulationUI = Child(canvas, "SimulationUI");
         manager.pause = new Sprite { name = "pause" };
         manager.play = new Sprite { name = "play" };
