@@ -122,4 +122,89 @@ public class SimulationTests
         Assert.Equal(new[] { -3f }, GameObject.FindGameObjectsWithTag("Object").Where(g => g.GetComponent<TNT>() != null).Select(g => g.GetComponent<TNT>().xCord));
         Assert.True(Placed("Square(Clone)").GetComponent<Rigidbody2D>().velocity.y < -10);
     }
+
+    [Fact]
+    public void CarWheelsTurnUpToTenTimesSpeedFacingTheWayTheyDrive()
+    {
+        string cars = Entry(Car("orangeCar", -5, 0, 50)) + "," + Entry(Car("blackCar", 0, 0, -50)) + "," + Entry(Car("whiteCar", 5, 0, 30, -2));
+        Play.Open(Play.NewData(), cars, "press Play", "frames 30");
+        Car[] all = GameObject.FindGameObjectsWithTag("Object").Select(g => g.GetComponent<Car>()).Where(c => c != null).ToArray();
+        Assert.InRange(all[0].wheel1.angularVelocity, -540, -500);
+        Assert.InRange(all[1].wheel2.angularVelocity, 500, 540);
+        Assert.InRange(all[2].wheel1.angularVelocity, 300, 330);
+        Assert.Equal(new[] { 1f, -1f, 1f }, all.Select(c => c.transform.localScale.x));
+        Assert.Equal(-1, all[2].transform.localScale.y);
+    }
+
+    [Fact]
+    public void LosingAWheelRemovesTheCar()
+    {
+        Play.Open(Play.NewData(), Entry(Car("orangeCar", 0, 0, 50)), "key LeftShift on", "mouse 0.7 -0.35", "down 1", "up 1", "key LeftShift off", "frames 1");
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Object"));
+    }
+
+    [Fact]
+    public void SpeedPadsSetOrAddSpeedAndStopACarThatReverses()
+    {
+        string layout = "";
+        var pads = new[] { ("whiteCar", 0f, "set", 20f), ("orangeCar", 50f, "set", -20f), ("orangeCar", 50f, "increment", 30f), ("orangeCar", 50f, "increment", -80f) };
+        for (int i = 0; i < pads.Length; i++)
+        {
+            Object pad = new Object { type = "speedChanger", x = i * 4, y = -2, width = 1, height = 2, speed = pads[i].Item4, mode = pads[i].Item3 };
+            layout += Entry(Car(pads[i].Item1, i * 4, 0, pads[i].Item2)) + "," + Entry(pad) + ",";
+        }
+        Play.Open(Play.NewData(), layout.TrimEnd(','), "press Play", "frames 20");
+        Car[] cars = GameObject.FindGameObjectsWithTag("Object").Select(g => g.GetComponent<Car>()).Where(c => c != null).ToArray();
+        Assert.Equal(new[] { 20f, -20f, 80f, -30f }, cars.Select(c => c.speed));
+        Assert.Equal(cars[0].GetComponent<Rigidbody2D>().velocity.y, cars[2].GetComponent<Rigidbody2D>().velocity.y);
+        Assert.True(cars[1].GetComponent<Rigidbody2D>().velocity.y > cars[0].GetComponent<Rigidbody2D>().velocity.y + 1);
+        Assert.True(cars[3].GetComponent<Rigidbody2D>().velocity.y > cars[0].GetComponent<Rigidbody2D>().velocity.y + 1);
+    }
+
+    [Fact]
+    public void PortalsSendAnObjectOnceWithTheOtherEndsGravity()
+    {
+        Object portal = new Object { type = "portal", x1 = -3, y1 = 0, x2 = 3, y2 = 2, width1 = 1, height1 = 1, width2 = 1, height2 = 1, gravity1 = 2, gravity2 = -1 };
+        Play.Open(Play.NewData(), Entry(portal) + "," + Entry(Square(-3, 1.2f)), "press Play", "frames 10");
+        GameObject square = Placed("Square(Clone)");
+        Portal first = Placed("Portal(Clone)").GetComponent<PortalController>().portal1;
+        Assert.Equal(3, square.transform.position.x);
+        Assert.Equal(-1, square.GetComponent<Square>().gravity);
+        Assert.InRange(square.GetComponent<Rigidbody2D>().velocity.y, 0, 2);
+        Assert.Contains(square, first.objectsSent);
+        Play.Run(null, "frames 40");
+        Assert.Empty(first.objectsSent);
+        Assert.True(square.transform.position.y > 3);
+    }
+
+    [Fact]
+    public void JointsJoinTheBodiesUnderTheirHandlesAndTheGroundDropsStaleOnes()
+    {
+        Object tnt = Tnt(0, 0, false);
+        tnt.gravity = 0;
+        string layout = Entry(tnt) + "," + Entry(Square(0.9f, 0, 0)) + "," + Entry(new Object { type = "fixedJoint", x1 = 0, y1 = 0, x2 = 0.9f, y2 = 0 })
+            + "," + Entry(Square(-4, -2, 0)) + "," + Entry(new Object { type = "hingeJoint", x1 = -4, y1 = -4, x2 = -4, y2 = -2 });
+        Play.Open(Play.NewData(), layout, "press Play", "frames 5");
+        FixedJointController joint = Placed("Fixed Joint(Clone)").GetComponent<FixedJointController>();
+        Assert.Equal(Placed("TNT(Clone)").GetComponent<Rigidbody2D>(), joint.fx1.connectedBody);
+        Assert.Equal(joint.body1.GetComponent<Rigidbody2D>(), joint.fx1.connectedBody.GetComponent<FixedJoint2D>().connectedBody);
+        GameObject ground = GameObject.Find("Ground");
+        Assert.Single(ground.GetComponents<FixedJoint2D>());
+        Play.Run(null, "press Stop", "frames 2");
+        Assert.Empty(ground.GetComponents<FixedJoint2D>());
+    }
+
+    [Fact]
+    public void RagdollTurnsItsBodyTowardTheTarget()
+    {
+        Play.Open(Play.NewData(), Entry(Square(0, 0, 0)), "press Play", "frames 1");
+        Ragdoll ragdoll = Placed("Square(Clone)").AddComponent<Ragdoll>();
+        ragdoll.rb = ragdoll.GetComponent<Rigidbody2D>();
+        ragdoll.targetRotation = 90;
+        ragdoll.force = 5;
+        Play.Run(null, "frames 1");
+        Assert.Equal(9, ragdoll.rb.rotation, 3);
+        Play.Run(null, "frames 100");
+        Assert.Equal(90, ragdoll.rb.rotation, 1);
+    }
 }
