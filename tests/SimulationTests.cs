@@ -207,4 +207,26 @@ public class SimulationTests
         Play.Run(null, "frames 100");
         Assert.Equal(90, ragdoll.rb.rotation, 1);
     }
+
+    [Fact]
+    public void EveryKindIsSavedAndLoadedWithItsValues()
+    {
+        Object[] layout =
+        {
+            new Object { type = "square", x = 1, y = 2, rotation = 30, width = 2, height = 3, gravity = 1.5f, mass = 4, friction = 0.3f, bounciness = 0.2f, collision = false, interactWithExplosives = false },
+            new Object { type = "circle", x = -1, y = 2, rotation = 10, size = 2, gravity = 3, mass = 6, friction = 0.1f, bounciness = 0.5f, collision = true, interactWithExplosives = false },
+            new Object { type = "tnt", x = 4, y = 3, rotation = 45, size = 2, gravity = 1, mass = 2, friction = 0.2f, bounciness = 0.1f, force = 20, radius = 4, explodeOnGround = false, destoryOnExplosion = false },
+            new Object { type = "missile", x = -4, y = 3, rotation = 90, size = 1.5f, gravity = 1, mass = 3, collision = false, delay = 2, friction = 0.4f, bounciness = 0.3f, thrust1 = 150, thrust2 = -50, interactWithExplosives = false },
+            new Object { type = "orangeCar", x = 6, y = 1, rotation = 5, size = 1.5f, gravity = 3, mass = 9, friction = 0.7f, bounciness = 0.2f, speed = 70, interactWithExplosives = false },
+            new Object { type = "whiteCar", x = -6, y = 1, size = 1, gravity = 2, mass = 5, speed = 10, interactWithExplosives = true },
+            new Object { type = "blackCar", x = 8, y = 1, size = 1, gravity = 2, mass = 5, speed = -10, interactWithExplosives = true },
+            new Object { type = "speedChanger", x = 2, y = -2, rotation = 15, width = 2, height = 1, speed = -15, mode = "increment" },
+            new Object { type = "portal", x1 = -2, y1 = 1, x2 = 3, y2 = 0, width1 = 2, height1 = 1, width2 = 1, height2 = 3, rotation1 = 90, rotation2 = 180, gravity1 = -1, gravity2 = 4 },
+            new Object { type = "settings", gravityMult = 0, frictionMult = 2, bouncinessMult = 3, cameraLocationX = 1, cameraLocationY = 2, cameraLocationZ = -10, cameraSize = 8 },
+        };
+        string data = Play.NewData();
+        Play.Open(data, string.Join(",", layout.Select(Entry)), "frames 1", "press Play");
+        JArray saved = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(data, "projects", "P.json")))["objects"];
+        Assert.Equal(layout.Select(o => JObject.Parse(Entry(o))), saved.Cast<JObject>(), JToken.EqualityComparer);
+    }
 }
