@@ -156,8 +156,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider;
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public struct RaycastHit2D
@@ -242,8 +240,8 @@ namespace UnityEngine
                     }
                     else if (fresh)
                     {
-                        SendTo(a, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject, collider = b });
-                        SendTo(b, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject, collider = a });
+                        SendTo(a, "OnCollisionEnter2D", new Collision2D { gameObject = b.gameObject });
+                        SendTo(b, "OnCollisionEnter2D", new Collision2D { gameObject = a.gameObject });
                     }
                 }
             var ended = contacts.Where(c => !now.ContainsKey(c.Key)).ToList();

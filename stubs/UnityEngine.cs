@@ -56,7 +56,7 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false) { }
 
-        public GameObject(string name, bool rect)
+        internal GameObject(string name, bool rect)
         {
             this.name = name;
             transform = rect ? new RectTransform() : new Transform();
@@ -72,7 +72,6 @@ namespace UnityEngine
             if (c is ParticleSystem ps) ps.startTime = Time.time;
         }
 
-        public GameObject gameObject { get { return this; } }
         public bool activeInHierarchy
         {
             get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -106,8 +105,8 @@ namespace UnityEngine
     {
         public GameObject gameObject;
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+        public string tag { get { return gameObject.tag; } }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
     }
@@ -155,7 +154,7 @@ namespace UnityEngine
     public class Transform : Component, IEnumerable
     {
         public Vector3 localPosition;
-        public float localAngle;
+        internal float localAngle;
         public Vector3 localScale = new Vector3(1, 1, 1);
         Transform parentTransform;
         internal List<Transform> children = new List<Transform>();
@@ -229,7 +228,6 @@ namespace UnityEngine
             set { angle = value.z; }
         }
         public Vector3 up { get { Vector2 u = Vector2.Rotate(new Vector2(0, 1), angle); return new Vector3(u.x, u.y, 0); } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
@@ -271,7 +269,7 @@ namespace UnityEngine
     /// <summary>Rotations here are about z only, as in 2D.</summary>
     public struct Quaternion
     {
-        public float x, y, z, w;
+        public float z, w;
         public static Quaternion identity { get { return Euler(0, 0, 0); } }
         public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
         public static Quaternion Euler(float ex, float ey, float ez)
@@ -341,7 +339,6 @@ namespace UnityEngine
     {
         public static int pixelWidth = 1920, pixelHeight = 1080;
         public float orthographicSize = 5;
-        public bool orthographic = true;
 
         public static Camera main
         {

@@ -63,17 +63,12 @@ public class EditorTests
         Assert.True(GameObject.Find("Main").GetComponent<Edit>().selectedItem == null);
         Assert.True(GameObject.Find("editSquare") == null);
     }
-}
-
-public class EditorTests2
-{
-    static GameObject[] Placed(string name) { return GameObject.FindGameObjectsWithTag("Object").Where(g => g.name == name).ToArray(); }
 
     [Fact]
     public void DeletesTheSelectionAndShiftRightClickedObjectsWithTheirPair()
     {
         string data = Play.NewData();
-        Play.Open(data, EditorTests.square, "drag -4.5 4 -3 0", "drag 6 4 3 -3", "click 2 1", "frames 1", "press Delete", "frames 1");
+        Play.Open(data, square, "drag -4.5 4 -3 0", "drag 6 4 3 -3", "click 2 1", "frames 1", "press Delete", "frames 1");
         Assert.Empty(Placed("Square(Clone)"));
         Play.Run(null, "key LeftShift on", "mouse -3 1", "down 1", "up 1", "mouse 2 -3", "down 1", "up 1", "key LeftShift off", "frames 1");
         Assert.Empty(GameObject.FindGameObjectsWithTag("Object"));
@@ -82,7 +77,7 @@ public class EditorTests2
     [Fact]
     public void DraggingMovesAnObjectWithTheJointHandlesOnIt()
     {
-        Play.Open(Play.NewData(), EditorTests.square, "drag -4.5 4 2 0", "drag 2.3 1.3 -1 3", "frames 1");
+        Play.Open(Play.NewData(), square, "drag -4.5 4 2 0", "drag 2.3 1.3 -1 3", "frames 1");
         Play.Near(-1.3f, 2.7f, Placed("Square(Clone)").Single().transform.position);
         FixedJointController joint = Placed("Fixed Joint(Clone)").Single().GetComponent<FixedJointController>();
         Play.Near(-1.3f, 2.7f, joint.jointCords1);
@@ -92,7 +87,7 @@ public class EditorTests2
     [Fact]
     public void MultipliersChangeEveryBodyAndNegativeMaterialFieldsGoBackToZero()
     {
-        Play.Open(Play.NewData(), EditorTests.square, "drag -6 4 -2 1", "type Gravity Multiplier 3", "type Friction 2", "type Bounciness -1", "frames 1");
+        Play.Open(Play.NewData(), square, "drag -6 4 -2 1", "type Gravity Multiplier 3", "type Friction 2", "type Bounciness -1", "frames 1");
         foreach (string name in new[] { "Square(Clone)", "Circle(Clone)" })
         {
             Rigidbody2D body = Placed(name).Single().GetComponent<Rigidbody2D>();
