@@ -115,10 +115,13 @@ namespace UnityEngine
             return value;
         }
 
-        static IEnumerable<MonoBehaviour> Behaviours()
+        /// <summary>The components of type T on the active objects of the scene, in scene order.</summary>
+        internal static List<T> Live<T>()
         {
-            return SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            return SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToList();
         }
+
+        static List<MonoBehaviour> Behaviours() { return Live<MonoBehaviour>(); }
 
         /// <summary>Calls the method named message on the behaviour, private ones too; an exception is printed.</summary>
         public static void Send(MonoBehaviour b, string message, params object[] args)

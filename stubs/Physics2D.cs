@@ -173,10 +173,7 @@ namespace UnityEngine
 
         internal static void Clear() { ignored.Clear(); contacts.Clear(); }
 
-        internal static IEnumerable<Collider2D> Colliders()
-        {
-            return Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
-        }
+        internal static List<Collider2D> Colliders() { return Engine.Live<Collider2D>().Where(c => c.enabled).ToList(); }
 
         static (Collider2D, Collider2D) Key(Collider2D a, Collider2D b) { return a.id < b.id ? (a, b) : (b, a); }
 
@@ -200,7 +197,7 @@ namespace UnityEngine
         internal static void Simulate(float dt)
         {
             var moves = new List<(Rigidbody2D rb, Vector3 position, float angle, int depth)>();
-            foreach (Rigidbody2D rb in Engine.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList())
+            foreach (Rigidbody2D rb in Engine.Live<Rigidbody2D>())
             {
                 if (Moves(rb) && !rb.sleeping)
                 {
@@ -221,7 +218,7 @@ namespace UnityEngine
                 move.rb.transform.angle = move.angle;
             }
 
-            List<Collider2D> colliders = Colliders().ToList();
+            List<Collider2D> colliders = Colliders();
             var now = new Dictionary<(Collider2D, Collider2D), bool>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
