@@ -12,17 +12,17 @@ public class CameraController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-       // Scrolling only works while the size is strictly between 2 and 100; once outside, the next
-       // frame pulls it back just inside.
+       // Scrolling only works while the size is strictly between 2 and 100; at or past a limit, the
+       // next frame pulls it back just inside.
        if(Camera.main.orthographicSize > 2 && Camera.main.orthographicSize < 100)
        {
            Camera.main.orthographicSize -= Input.GetAxis("Mouse ScrollWheel") * zoomSpeed * Time.unscaledDeltaTime;
        }
-       else if(Camera.main.orthographicSize < 2)
+       else if(Camera.main.orthographicSize <= 2)
        {
            Camera.main.orthographicSize = 2.1f;
        }
-       else if(Camera.main.orthographicSize > 100)
+       else if(Camera.main.orthographicSize >= 100)
        {
            Camera.main.orthographicSize = 99.9f;
        }

@@ -66,8 +66,6 @@ public class Move : MonoBehaviour
                 }
             }
 
-            // Runs every held frame, even when the press started on nothing; target is then null
-            // and the GetComponent calls below throw.
             int i1 = 0;
             foreach (Collider2D collider in connectedJoints)
             {
@@ -81,6 +79,7 @@ public class Move : MonoBehaviour
                 i1++;
             }
             
+            if (target == null) return;
             if (target.GetComponent<Square>() != null)
             {
                 target.GetComponent<Square>().xCord = mousePos.x - offset.x;

@@ -27,6 +27,8 @@ public static class Program
     {
         Directory.CreateDirectory(Path.Combine(dataPath, "settings"));
         Directory.CreateDirectory(Path.Combine(dataPath, "projects"));
+        string particles = Path.Combine(dataPath, "settings", "particles.txt");
+        if (!File.Exists(particles)) File.WriteAllText(particles, "False");
         Application.persistentDataPath = dataPath;
         Engine.Restart();
         Engine.scenes.Clear();
@@ -123,6 +125,7 @@ public static class Program
                 Button button = FindButton(string.Join(" ", w.Skip(1)));
                 try { button.onClick.Invoke(); }
                 catch (Exception e) { Engine.PrintException(e, "Button " + button.name); }
+                Engine.EndOfFrame();
                 Frames(1);
                 break;
             case "show": Show(); break;

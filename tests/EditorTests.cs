@@ -32,7 +32,7 @@ public class EditorTests
         string data = Play.NewData();
         for (int i = 0; i < placed.Length; i++)
         {
-            Play.Open(data, "", "drag " + (-7.5f + 1.5f * i) + " 4 3 -1", "frames 1");
+            Assert.DoesNotContain("Exception", Play.Open(data, "", "drag " + (-7.5f + 1.5f * i) + " 4 3 -1", "frames 1"));
             GameObject g = Placed(placed[i]).Single();
             Edit edit = GameObject.Find("Main").GetComponent<Edit>();
             if (g.GetComponent<FixedJointController>() != null)
@@ -108,5 +108,7 @@ public class EditorTests
         Assert.Equal(2.1f, camera.orthographicSize, 3);
         Play.Run(null, "mouse 2 0", "down 1", "mouse 3 1", "up 1", "axis Vertical -1", "frames 100", "axis Vertical 0");
         Play.Near(1, -5, camera.transform.position);
+        Play.Open(Play.NewData(), "", "axis Mouse ScrollWheel 0.5", "frames 3", "axis Mouse ScrollWheel -0.5", "frames 2", "axis Mouse ScrollWheel 0", "frames 1");
+        Assert.Equal(3.1f, Camera.main.orthographicSize, 3);
     }
 }

@@ -70,7 +70,9 @@ public class MenuTests
     public void ParticlesSettingIsSavedAndShownAgain()
     {
         string data = Play.NewData();
-        Play.Run(data, "press Settings", "toggle Particles on", "press SaveSettings");
+        Assert.DoesNotContain("Exception", Play.Run(data, "press Settings"));
+        Assert.False(Play.Find<Toggle>("Particles").isOn);
+        Play.Run(null, "toggle Particles on", "press SaveSettings");
         Assert.Equal("True", File.ReadAllText(Path.Combine(data, "settings", "particles.txt")));
         Play.Run(data, "press Settings");
         Assert.True(Play.Find<Toggle>("Particles").isOn);

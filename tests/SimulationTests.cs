@@ -46,7 +46,10 @@ public class SimulationTests
     [Fact]
     public void StopBringsBackTheSavedLayoutAndKeepsTheCamera()
     {
-        Play.Open(Play.NewData(), Entry(Square(-3, 2)), "press Play", "frames 20", "axis Horizontal 1", "frames 5", "axis Horizontal 0", "press Stop", "frames 1");
+        Object tnt = Tnt(0, 0, false);
+        tnt.gravity = 0;
+        Play.Open(Play.NewData(), Entry(Square(-3, 2)) + "," + Entry(tnt), "press Play", "frames 20", "axis Horizontal 1", "frames 5", "axis Horizontal 0", "press Stop", "frames 1");
+        Play.Near(0, 0, Placed("TNT(Clone)").transform.position);
         GameObject square = Placed("Square(Clone)");
         Play.Near(-3, 2, square.transform.position);
         Assert.Equal(RigidbodyType2D.Kinematic, square.GetComponent<Rigidbody2D>().bodyType);
