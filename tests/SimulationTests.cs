@@ -46,9 +46,7 @@ public class SimulationTests
     [Fact]
     public void StopBringsBackTheSavedLayoutAndKeepsTheCamera()
     {
-        Object tnt = Tnt(0, 0, false);
-        tnt.gravity = 0;
-        Play.Open(Play.NewData(), Entry(Square(-3, 2)) + "," + Entry(tnt), "press Play", "frames 20", "axis Horizontal 1", "frames 5", "axis Horizontal 0", "press Stop", "frames 1");
+        Play.Open(Play.NewData(), Entry(Square(-3, 2)) + "," + Entry(Tnt(0, 0, false, 0)), "press Play", "frames 20", "axis Horizontal 1", "frames 5", "axis Horizontal 0", "press Stop", "frames 1");
         Play.Near(0, 0, Placed("TNT(Clone)").transform.position);
         GameObject square = Placed("Square(Clone)");
         Play.Near(-3, 2, square.transform.position);
@@ -100,7 +98,7 @@ public class SimulationTests
         Assert.Equal(-1, m.transform.localScale.y);
     }
 
-    static Object Tnt(float x, float y, bool onGround) { return new Object { type = "tnt", x = x, y = y, size = 1, gravity = 2, mass = 5, force = 10, radius = 3, destoryOnExplosion = true, explodeOnGround = onGround }; }
+    static Object Tnt(float x, float y, bool onGround, float gravity = 2) { return new Object { type = "tnt", x = x, y = y, size = 1, gravity = gravity, mass = 5, force = 10, radius = 3, destoryOnExplosion = true, explodeOnGround = onGround }; }
 
     [Fact]
     public void TntShowsItsRadiusThenExplodesOnTheGroundPushingBodiesAway()
@@ -183,9 +181,7 @@ public class SimulationTests
     [Fact]
     public void JointsJoinTheBodiesUnderTheirHandlesAndTheGroundDropsStaleOnes()
     {
-        Object tnt = Tnt(0, 0, false);
-        tnt.gravity = 0;
-        string layout = Entry(tnt) + "," + Entry(Square(0.9f, 0, 0)) + "," + Entry(new Object { type = "fixedJoint", x1 = 0, y1 = 0, x2 = 0.9f, y2 = 0 })
+        string layout = Entry(Tnt(0, 0, false, 0)) + "," + Entry(Square(0.9f, 0, 0)) + "," + Entry(new Object { type = "fixedJoint", x1 = 0, y1 = 0, x2 = 0.9f, y2 = 0 })
             + "," + Entry(Square(-4, -2, 0)) + "," + Entry(new Object { type = "hingeJoint", x1 = -4, y1 = -4, x2 = -4, y2 = -2 });
         Play.Open(Play.NewData(), layout, "press Play", "frames 5");
         FixedJointController joint = Placed("Fixed Joint(Clone)").GetComponent<FixedJointController>();
