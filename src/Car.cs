@@ -28,6 +28,7 @@ public class Car : MonoBehaviour
    public Vector3 wheelPos1;
    public Vector3 wheelPos2;
    bool physicsStarted = false;
+   PhysicsMaterial2D physicsMaterial;
 
    public void StartPhysics()
    {
@@ -90,13 +91,18 @@ public class Car : MonoBehaviour
       transform.rotation = Quaternion.Euler(Vector3.forward * rotation);
      }
       Rigidbody2D physics = transform.GetComponent<Rigidbody2D>();
-      // Multipliers are read from the UI fields every frame; a non-numeric field makes float.Parse
-      // throw and stops the rest of Update.
-      float gravityMultiplyer = float.Parse((GameObject.Find("Gravity Multiplier")).transform.GetComponent<TMP_InputField>().text);
-      float frictionMultiplyer = float.Parse((GameObject.Find("Friction")).transform.GetComponent<TMP_InputField>().text);
-      float bouncinessMultiplyer = float.Parse((GameObject.Find("Bounciness")).transform.GetComponent<TMP_InputField>().text);
-      // A fresh material is made each frame so changes to the sliders or fields apply immediately.
-      PhysicsMaterial2D physicsMaterial = new PhysicsMaterial2D();
+      // Multipliers are read from the UI fields every frame; a field that holds no number yet, such
+      // as an empty one, gives the last number it held.
+      Settings settings = GameObject.Find("Main").transform.GetComponent<Settings>();
+      float gravityMultiplyer = float.TryParse((GameObject.Find("Gravity Multiplier")).transform.GetComponent<TMP_InputField>().text, out float typedGravity) ? typedGravity : settings.gravityMult;
+      float frictionMultiplyer = float.TryParse((GameObject.Find("Friction")).transform.GetComponent<TMP_InputField>().text, out float typedFriction) ? typedFriction : settings.frictionMult;
+      float bouncinessMultiplyer = float.TryParse((GameObject.Find("Bounciness")).transform.GetComponent<TMP_InputField>().text, out float typedBounciness) ? typedBounciness : settings.bouncinessMult;
+      // The car's own material, made on its first frame, is refilled each frame so changes to the
+      // sliders or fields apply immediately.
+      if(physicsMaterial == null)
+      {
+        physicsMaterial = new PhysicsMaterial2D();
+      }
       physicsMaterial.friction = friction * frictionMultiplyer;
       physicsMaterial.bounciness = bounciness * bouncinessMultiplyer;
       physics.gravityScale = gravity * gravityMultiplyer;

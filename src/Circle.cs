@@ -15,6 +15,7 @@ public class Circle : MonoBehaviour
    public float rotation;
    public float bounciness;
    bool physicsStarted = false;
+   PhysicsMaterial2D physicsMaterial;
    public SpriteMask sm;
 
    public void StartPhysics()
@@ -35,9 +36,10 @@ public class Circle : MonoBehaviour
       transform.GetComponent<CircleCollider2D>().radius = size / 2;
       sm.transform.localScale = new Vector2(size, size);
       Rigidbody2D physics = transform.GetComponent<Rigidbody2D>();
-      float gravityMultiplyer = float.Parse((GameObject.Find("Gravity Multiplier")).transform.GetComponent<TMP_InputField>().text);
-      float frictionMultiplyer = float.Parse((GameObject.Find("Friction")).transform.GetComponent<TMP_InputField>().text);
-      float bouncinessMultiplyer = float.Parse((GameObject.Find("Bounciness")).transform.GetComponent<TMP_InputField>().text);
+      Settings settings = GameObject.Find("Main").transform.GetComponent<Settings>();
+      float gravityMultiplyer = float.TryParse((GameObject.Find("Gravity Multiplier")).transform.GetComponent<TMP_InputField>().text, out float typedGravity) ? typedGravity : settings.gravityMult;
+      float frictionMultiplyer = float.TryParse((GameObject.Find("Friction")).transform.GetComponent<TMP_InputField>().text, out float typedFriction) ? typedFriction : settings.frictionMult;
+      float bouncinessMultiplyer = float.TryParse((GameObject.Find("Bounciness")).transform.GetComponent<TMP_InputField>().text, out float typedBounciness) ? typedBounciness : settings.bouncinessMult;
       physics.gravityScale = gravity * gravityMultiplyer;
       physics.mass = mass;
       // With collision off the collider becomes a trigger, so it passes through objects but still
@@ -51,7 +53,10 @@ public class Circle : MonoBehaviour
       {
         gameObject.layer =LayerMask.NameToLayer("Physics");
       }
-      PhysicsMaterial2D physicsMaterial = new PhysicsMaterial2D();
+      if(physicsMaterial == null)
+      {
+        physicsMaterial = new PhysicsMaterial2D();
+      }
       physicsMaterial.friction = friction * frictionMultiplyer;
       physicsMaterial.bounciness = bounciness * bouncinessMultiplyer;
       physics.sharedMaterial = physicsMaterial;

@@ -160,17 +160,17 @@ public class Edit : MonoBehaviour
         }
 
         #region Square
-        // float.Parse throws on empty or non-numeric text and uses the current culture, so a
-        // half-typed field stops the rest of this frame's copy.
+        // Parse reads with the current culture and leaves a value as it is while its field holds
+        // no number yet, such as an empty field or a lone minus sign.
         if (selectedItem.transform.GetComponent<Square>() != null)
         {
-            selectedItem.transform.GetComponent<Square>().width = float.Parse(width.text);
-            selectedItem.transform.GetComponent<Square>().height = float.Parse(height.text);
-            selectedItem.transform.GetComponent<Square>().rotation = float.Parse(rotation.text);
-            selectedItem.transform.GetComponent<Square>().mass = float.Parse(mass.text);
-            selectedItem.transform.GetComponent<Square>().gravity = float.Parse(gravity.text);
-            selectedItem.transform.GetComponent<Square>().friction = float.Parse(friction.text);
-            selectedItem.transform.GetComponent<Square>().bounciness = float.Parse(bounciness.text);
+            Parse(width, ref selectedItem.transform.GetComponent<Square>().width);
+            Parse(height, ref selectedItem.transform.GetComponent<Square>().height);
+            Parse(rotation, ref selectedItem.transform.GetComponent<Square>().rotation);
+            Parse(mass, ref selectedItem.transform.GetComponent<Square>().mass);
+            Parse(gravity, ref selectedItem.transform.GetComponent<Square>().gravity);
+            Parse(friction, ref selectedItem.transform.GetComponent<Square>().friction);
+            Parse(bounciness, ref selectedItem.transform.GetComponent<Square>().bounciness);
             selectedItem.transform.GetComponent<Square>().collision = collision.isOn;
             selectedItem.transform.GetComponent<Square>().interactWithExplosives = explosives.isOn;
         }
@@ -181,12 +181,12 @@ public class Edit : MonoBehaviour
         // these components gets every matching block.
         if (selectedItem.transform.GetComponent<Circle>() != null)
         {
-            selectedItem.transform.GetComponent<Circle>().size = float.Parse(circleSize.text);
-            selectedItem.transform.GetComponent<Circle>().rotation = float.Parse(circleRotation.text);
-            selectedItem.transform.GetComponent<Circle>().mass = float.Parse(circleMass.text);
-            selectedItem.transform.GetComponent<Circle>().gravity = float.Parse(circleGravity.text);
-            selectedItem.transform.GetComponent<Circle>().friction = float.Parse(circleFriction.text);
-            selectedItem.transform.GetComponent<Circle>().bounciness = float.Parse(circleBounciness.text);
+            Parse(circleSize, ref selectedItem.transform.GetComponent<Circle>().size);
+            Parse(circleRotation, ref selectedItem.transform.GetComponent<Circle>().rotation);
+            Parse(circleMass, ref selectedItem.transform.GetComponent<Circle>().mass);
+            Parse(circleGravity, ref selectedItem.transform.GetComponent<Circle>().gravity);
+            Parse(circleFriction, ref selectedItem.transform.GetComponent<Circle>().friction);
+            Parse(circleBounciness, ref selectedItem.transform.GetComponent<Circle>().bounciness);
             selectedItem.transform.GetComponent<Circle>().collision = circleCollision.isOn;
             selectedItem.transform.GetComponent<Circle>().interactWithExplosives = circleExplosives.isOn;
         }
@@ -195,16 +195,16 @@ public class Edit : MonoBehaviour
 		#region Missile
 		if (selectedItem.transform.GetComponent<Missile>() != null)
 		{
-			selectedItem.transform.GetComponent<Missile>().size = float.Parse(missileSize.text);
-			selectedItem.transform.GetComponent<Missile>().rotation = float.Parse(missileRotation.text);
-			selectedItem.transform.GetComponent<Missile>().mass = float.Parse(missileMass.text);
-			selectedItem.transform.GetComponent<Missile>().gravity = float.Parse(missileGravity.text);
-			selectedItem.transform.GetComponent<Missile>().friction = float.Parse(missileFriction.text);
-			selectedItem.transform.GetComponent<Missile>().bounciness = float.Parse(missileBounciness.text);
+			Parse(missileSize, ref selectedItem.transform.GetComponent<Missile>().size);
+			Parse(missileRotation, ref selectedItem.transform.GetComponent<Missile>().rotation);
+			Parse(missileMass, ref selectedItem.transform.GetComponent<Missile>().mass);
+			Parse(missileGravity, ref selectedItem.transform.GetComponent<Missile>().gravity);
+			Parse(missileFriction, ref selectedItem.transform.GetComponent<Missile>().friction);
+			Parse(missileBounciness, ref selectedItem.transform.GetComponent<Missile>().bounciness);
 			selectedItem.transform.GetComponent<Missile>().collision = missileCollision.isOn;
-            selectedItem.transform.GetComponent<Missile>().thrust1 = float.Parse(missileThrust1.text);
-            selectedItem.transform.GetComponent<Missile>().thrust2 = float.Parse(missileThrust2.text);
-            selectedItem.transform.GetComponent<Missile>().delay = float.Parse(missileDelay.text);
+            Parse(missileThrust1, ref selectedItem.transform.GetComponent<Missile>().thrust1);
+            Parse(missileThrust2, ref selectedItem.transform.GetComponent<Missile>().thrust2);
+            Parse(missileDelay, ref selectedItem.transform.GetComponent<Missile>().delay);
             selectedItem.transform.GetComponent<Missile>().interactWithExplosives = missileExplosives.isOn;
         }
         #endregion
@@ -212,14 +212,14 @@ public class Edit : MonoBehaviour
         #region TNT
         if (selectedItem.transform.GetComponent<TNT>() != null)
         {
-            selectedItem.transform.GetComponent<TNT>().size = float.Parse(TNTSize.text);
-            selectedItem.transform.GetComponent<TNT>().rotation = float.Parse(TNTRotation.text);
-            selectedItem.transform.GetComponent<TNT>().mass = float.Parse(TNTMass.text);
-            selectedItem.transform.GetComponent<TNT>().gravity = float.Parse(TNTGravity.text);
-            selectedItem.transform.GetComponent<TNT>().friction = float.Parse(TNTFriction.text);
-            selectedItem.transform.GetComponent<TNT>().bounciness = float.Parse(TNTBounciness.text);
-            selectedItem.transform.GetComponent<TNT>().force = float.Parse(TNTForce.text);
-            selectedItem.transform.GetComponent<TNT>().radius = float.Parse(TNTRadius.text);
+            Parse(TNTSize, ref selectedItem.transform.GetComponent<TNT>().size);
+            Parse(TNTRotation, ref selectedItem.transform.GetComponent<TNT>().rotation);
+            Parse(TNTMass, ref selectedItem.transform.GetComponent<TNT>().mass);
+            Parse(TNTGravity, ref selectedItem.transform.GetComponent<TNT>().gravity);
+            Parse(TNTFriction, ref selectedItem.transform.GetComponent<TNT>().friction);
+            Parse(TNTBounciness, ref selectedItem.transform.GetComponent<TNT>().bounciness);
+            Parse(TNTForce, ref selectedItem.transform.GetComponent<TNT>().force);
+            Parse(TNTRadius, ref selectedItem.transform.GetComponent<TNT>().radius);
             selectedItem.transform.GetComponent<TNT>().destoryOnExplosion = TNTDestory.isOn;
             selectedItem.transform.GetComponent<TNT>().explodeOnGround = TNTGround.isOn;
         }
@@ -228,13 +228,13 @@ public class Edit : MonoBehaviour
 		#region Car
 		if (selectedItem.transform.GetComponent<Car>() != null)
 		{
-			selectedItem.transform.GetComponent<Car>().size = float.Parse(carSize.text);
-			selectedItem.transform.GetComponent<Car>().rotation = float.Parse(carRotation.text);
-			selectedItem.transform.GetComponent<Car>().mass = float.Parse(carMass.text);
-			selectedItem.transform.GetComponent<Car>().gravity = float.Parse(carGravity.text);
-			selectedItem.transform.GetComponent<Car>().friction = float.Parse(carFriction.text);
-			selectedItem.transform.GetComponent<Car>().bounciness = float.Parse(carBounciness.text);
-			selectedItem.transform.GetComponent<Car>().speed = float.Parse(carSpeed.text);
+			Parse(carSize, ref selectedItem.transform.GetComponent<Car>().size);
+			Parse(carRotation, ref selectedItem.transform.GetComponent<Car>().rotation);
+			Parse(carMass, ref selectedItem.transform.GetComponent<Car>().mass);
+			Parse(carGravity, ref selectedItem.transform.GetComponent<Car>().gravity);
+			Parse(carFriction, ref selectedItem.transform.GetComponent<Car>().friction);
+			Parse(carBounciness, ref selectedItem.transform.GetComponent<Car>().bounciness);
+			Parse(carSpeed, ref selectedItem.transform.GetComponent<Car>().speed);
             selectedItem.transform.GetComponent<Car>().interactWithExplosives = carExplosives.isOn;
         }
         #endregion
@@ -242,10 +242,10 @@ public class Edit : MonoBehaviour
         #region Portal
         if (selectedItem.transform.GetComponent<Portal>() != null)
         {
-            selectedItem.transform.GetComponent<Portal>().width = float.Parse(portalWidth.text);
-            selectedItem.transform.GetComponent<Portal>().height = float.Parse(portalHeight.text);
-            selectedItem.transform.GetComponent<Portal>().rotation = float.Parse(portalRotation.text);
-            selectedItem.transform.GetComponent<Portal>().gravityChange = float.Parse(portalGravityChange.text);
+            Parse(portalWidth, ref selectedItem.transform.GetComponent<Portal>().width);
+            Parse(portalHeight, ref selectedItem.transform.GetComponent<Portal>().height);
+            Parse(portalRotation, ref selectedItem.transform.GetComponent<Portal>().rotation);
+            Parse(portalGravityChange, ref selectedItem.transform.GetComponent<Portal>().gravityChange);
         }
         #endregion
 
@@ -253,10 +253,10 @@ public class Edit : MonoBehaviour
         #region Speed
         if (selectedItem.transform.GetComponent<ChangeSpeed>() != null)
         {
-            selectedItem.transform.GetComponent<ChangeSpeed>().width = float.Parse(speedWidth.text);
-            selectedItem.transform.GetComponent<ChangeSpeed>().height = float.Parse(speedHeight.text);
-            selectedItem.transform.GetComponent<ChangeSpeed>().rotation = float.Parse(speedRotation.text);
-            selectedItem.transform.GetComponent<ChangeSpeed>().speed = float.Parse(speedChange.text);
+            Parse(speedWidth, ref selectedItem.transform.GetComponent<ChangeSpeed>().width);
+            Parse(speedHeight, ref selectedItem.transform.GetComponent<ChangeSpeed>().height);
+            Parse(speedRotation, ref selectedItem.transform.GetComponent<ChangeSpeed>().rotation);
+            Parse(speedChange, ref selectedItem.transform.GetComponent<ChangeSpeed>().speed);
             // Dropdown index 0 maps to "set"; any other index maps to "increment", matching the
             // reverse mapping in SelectObject.
             if (speedMode.value == 0)
@@ -269,6 +269,17 @@ public class Edit : MonoBehaviour
             }
         }
         #endregion
+    }
+
+    /// <summary>
+    /// Copies the number in field into value; text that is not a number leaves value as it was.
+    /// </summary>
+    void Parse(TMP_InputField field, ref float value)
+    {
+        if (float.TryParse(field.text, out float number))
+        {
+            value = number;
+        }
     }
 
     /// <summary>

@@ -11,13 +11,13 @@ public class EditPhysicsMaterial : MonoBehaviour
  
     void Update()
     {
-        // float.Parse throws on empty or non-numeric text, for example while the field is being
-        // cleared.
-        if (float.Parse(friction.text) < 0)
+        // Text that is not a number yet, for example while the field is being cleared, is left as
+        // it is.
+        if (float.TryParse(friction.text, out float typedFriction) && typedFriction < 0)
         {
             friction.text = "0";
         }
-        if (float.Parse(bounce.text) < 0)
+        if (float.TryParse(bounce.text, out float typedBounce) && typedBounce < 0)
         {
             bounce.text = "0";
         }

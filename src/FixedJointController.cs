@@ -22,10 +22,12 @@ public class FixedJointController : MonoBehaviour
 
     public void StartPhysics()
     {
-        // Indexing [0] throws if no jointable collider lies within 0.05 of the handle, so each
-        // handle must sit on a body when StartPhysics runs.
-        fx1.connectedBody = Physics2D.OverlapCircleAll(body1.transform.position, 0.05f, jointable)[0].attachedRigidbody;
-        fx2.connectedBody = Physics2D.OverlapCircleAll(body2.transform.position, 0.05f, jointable)[0].attachedRigidbody;
+        // A handle with no jointable collider within 0.05 of it, or one without a body, is joined to
+        // nothing.
+        Collider2D[] hit1 = Physics2D.OverlapCircleAll(body1.transform.position, 0.05f, jointable);
+        Collider2D[] hit2 = Physics2D.OverlapCircleAll(body2.transform.position, 0.05f, jointable);
+        fx1.connectedBody = hit1.Length > 0 ? hit1[0].attachedRigidbody : null;
+        fx2.connectedBody = hit2.Length > 0 ? hit2[0].attachedRigidbody : null;
 
         if (fx1.connectedBody != null)
         {
@@ -44,7 +46,7 @@ public class FixedJointController : MonoBehaviour
             fx2.connectedBody.gameObject.AddComponent<FixedJoint2D>().connectedBody = body2.GetComponent<Rigidbody2D>();
         }
 
-        if (fx1 != null && fx2 != null)
+        if (fx1.connectedBody != null && fx2.connectedBody != null)
         {
             // The two joined bodies stop colliding with each other so the joint does not push them
             // apart.

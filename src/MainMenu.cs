@@ -143,9 +143,16 @@ public class MainMenu : MonoBehaviour
     public void SaveChanges()
     {
 
-        // File.Move throws if the new name already exists. RenameProject.text is used as typed, so
-        // an empty box gives ".json".
-        File.Move(Application.persistentDataPath + "/projects/" + ProjectInEditing, Application.persistentDataPath + "/projects/" + RenameProject.text+".json"); //Renames the project file
+        // A name that another project has already leaves both projects as they are; the file
+        // system decides, so a change of letter case alone still renames where it allows that.
+        // RenameProject.text is used as typed, so an empty box gives ".json".
+        try
+        {
+            File.Move(Application.persistentDataPath + "/projects/" + ProjectInEditing, Application.persistentDataPath + "/projects/" + RenameProject.text+".json"); //Renames the project file
+        }
+        catch (IOException)
+        {
+        }
 
         ProjectList.SetActive(true);
         EditingUI.SetActive(false);
@@ -169,8 +176,11 @@ public class MainMenu : MonoBehaviour
     public void CopyProject()
     {
         // ProjectInEditing still ends in ".json", so the copy is "Copy of Name.json". A second
-        // copy throws because the file already exists.
-        File.Copy(Application.persistentDataPath + "/projects/" + ProjectInEditing, Application.persistentDataPath + "/projects/Copy of " + ProjectInEditing); //Copies the project
+        // copy leaves the first one as it is.
+        if (!File.Exists(Application.persistentDataPath + "/projects/Copy of " + ProjectInEditing))
+        {
+            File.Copy(Application.persistentDataPath + "/projects/" + ProjectInEditing, Application.persistentDataPath + "/projects/Copy of " + ProjectInEditing); //Copies the project
+        }
 
         foreach (Transform child in scrollContent.transform)
         {

@@ -45,7 +45,7 @@ public class Manager : MonoBehaviour
         StreamReader reader = new StreamReader(Application.persistentDataPath + "/settings/project.txt");
         projectDirectory = reader.ReadToEnd();
         reader.Close();
-        StreamReader reader2 = new StreamReader(Application.persistentDataPath + "/projects/" + projectDirectory);
+        using StreamReader reader2 = new StreamReader(Application.persistentDataPath + "/projects/" + projectDirectory);
         // The project file is JSON with an "objects" array, the same shape StartPhysics writes
         // through JsonUtility from the objects list of SerializableList.
         JObject data = JObject.Parse(reader2.ReadToEnd());

@@ -23,6 +23,7 @@ public class Missile : MonoBehaviour
     public float rotation;
     public float bounciness;
     private bool physicsStarted;
+    private PhysicsMaterial2D mat;
 
     private int phase = 1;
     private float currentThrust;
@@ -96,9 +97,10 @@ public class Missile : MonoBehaviour
 
     private void Update()
     {
-        // Runs every frame, so the particle setting overrides the on/off state FixedUpdate chose
-        // for the exhaust.
-        if (GameObject.Find("Main").transform.GetComponent<Settings>().particles)
+        Settings settings = GameObject.Find("Main").transform.GetComponent<Settings>();
+        // Runs every frame, so the flames show only with the particle setting on and, as FixedUpdate
+        // chose, a thrust other than zero.
+        if (settings.particles && currentThrust != 0)
         {
             smoke.SetActive(true);
             exhaust.SetActive(true);
@@ -129,17 +131,19 @@ public class Missile : MonoBehaviour
 
         Rigidbody2D rb = transform.GetComponent<Rigidbody2D>();
 
-        // float.Parse throws on an empty or non-numeric field, which stops the rest of this Update
-        // for that frame.
-        float gravityMult = float.Parse(GameObject.Find("Gravity Multiplier").transform.GetComponent<TMPro.TMP_InputField>().text);
-        float frictionMult = float.Parse(GameObject.Find("Friction").transform.GetComponent<TMPro.TMP_InputField>().text);
-        float bouncinessMult = float.Parse(GameObject.Find("Bounciness").transform.GetComponent<TMPro.TMP_InputField>().text);
+        // A field that holds no number yet, such as an empty one, gives the last number it held.
+        float gravityMult = float.TryParse(GameObject.Find("Gravity Multiplier").transform.GetComponent<TMPro.TMP_InputField>().text, out float typedGravity) ? typedGravity : settings.gravityMult;
+        float frictionMult = float.TryParse(GameObject.Find("Friction").transform.GetComponent<TMPro.TMP_InputField>().text, out float typedFriction) ? typedFriction : settings.frictionMult;
+        float bouncinessMult = float.TryParse(GameObject.Find("Bounciness").transform.GetComponent<TMPro.TMP_InputField>().text, out float typedBounciness) ? typedBounciness : settings.bouncinessMult;
 
         rb.gravityScale = gravity * gravityMult;
         rb.mass = mass;
-        // A fresh material each frame keeps this body's friction and bounciness separate from
-        // other objects.
-        PhysicsMaterial2D mat = new PhysicsMaterial2D();
+        // A material of its own, made on the first frame, keeps this body's friction and bounciness
+        // separate from other objects.
+        if (mat == null)
+        {
+            mat = new PhysicsMaterial2D();
+        }
         mat.friction = friction * frictionMult;
         mat.bounciness = bounciness * bouncinessMult;
 

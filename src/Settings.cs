@@ -19,19 +19,19 @@ public class Settings : MonoBehaviour
     {
         // Throws if the file is missing. Any content other than exactly "True" turns particles
         // off.
-        string text = new System.IO.StreamReader(Application.persistentDataPath + "/settings/particles.txt").ReadToEnd();
+        string text = System.IO.File.ReadAllText(Application.persistentDataPath + "/settings/particles.txt");
         particles = text == "True";
     }
 
     /// <summary>
     /// Mirrors the UI fields and the camera each frame so that a save captures their current
-    /// values.
+    /// values; a field that holds no number yet, such as an empty one, keeps its last value.
     /// </summary>
     private void Update()
     {
-        gravityMult = float.Parse(gravity.text);
-        frictionMult = float.Parse(frictionInput.text);
-        bouncinessMult = float.Parse(bouncinessInput.text);
+        gravityMult = float.TryParse(gravity.text, out float typedGravity) ? typedGravity : gravityMult;
+        frictionMult = float.TryParse(frictionInput.text, out float typedFriction) ? typedFriction : frictionMult;
+        bouncinessMult = float.TryParse(bouncinessInput.text, out float typedBounciness) ? typedBounciness : bouncinessMult;
         cameraLocationX = Camera.main.transform.position.x;
         cameraLocationY = Camera.main.transform.position.y;
         cameraLocationZ = Camera.main.transform.position.z;

@@ -19,6 +19,7 @@ public class Square : MonoBehaviour
     public float rotation;
     public float bounciness;
     private bool physicsStarted;
+    private PhysicsMaterial2D mat;
 
     public void StartPhysics()
     {
@@ -44,11 +45,12 @@ public class Square : MonoBehaviour
 
         Rigidbody2D rb = transform.GetComponent<Rigidbody2D>();
 
-        // These names must match the UI objects, and float.Parse throws on empty or non-numeric
-        // text.
-        float gravityMult = float.Parse(GameObject.Find("Gravity Multiplier").transform.GetComponent<TMPro.TMP_InputField>().text);
-        float frictionMult = float.Parse(GameObject.Find("Friction").transform.GetComponent<TMPro.TMP_InputField>().text);
-        float bouncinessMult = float.Parse(GameObject.Find("Bounciness").transform.GetComponent<TMPro.TMP_InputField>().text);
+        // These names must match the UI objects; a field that holds no number yet, such as an empty
+        // one, gives the last number it held.
+        Settings settings = GameObject.Find("Main").transform.GetComponent<Settings>();
+        float gravityMult = float.TryParse(GameObject.Find("Gravity Multiplier").transform.GetComponent<TMPro.TMP_InputField>().text, out float typedGravity) ? typedGravity : settings.gravityMult;
+        float frictionMult = float.TryParse(GameObject.Find("Friction").transform.GetComponent<TMPro.TMP_InputField>().text, out float typedFriction) ? typedFriction : settings.frictionMult;
+        float bouncinessMult = float.TryParse(GameObject.Find("Bounciness").transform.GetComponent<TMPro.TMP_InputField>().text, out float typedBounciness) ? typedBounciness : settings.bouncinessMult;
 
         rb.gravityScale = gravity * gravityMult;
         rb.mass = mass;
@@ -63,8 +65,12 @@ public class Square : MonoBehaviour
             gameObject.layer = LayerMask.NameToLayer("Physics");
         }
 
-        // A new material per frame keeps this square's values separate from every other body.
-        PhysicsMaterial2D mat = new PhysicsMaterial2D();
+        // A material of its own, made on the first frame, keeps this square's values separate from
+        // every other body.
+        if (mat == null)
+        {
+            mat = new PhysicsMaterial2D();
+        }
         mat.friction = friction * frictionMult;
         mat.bounciness = bounciness * bouncinessMult;
 

@@ -20,6 +20,7 @@ public class TNT : MonoBehaviour
     public GameObject radiusMask;
 
     bool physicsStarted;
+    PhysicsMaterial2D physicsMaterial;
 
     public bool destoryOnExplosion;
 
@@ -127,16 +128,20 @@ public class TNT : MonoBehaviour
         }
         transform.localScale = new Vector2(size, size);
         Rigidbody2D rb = transform.GetComponent<Rigidbody2D>();
-        // The three settings fields are parsed every frame. float.Parse throws on text that is not
-        // a number, such as an empty field, and the rest of Update is then skipped for that frame.
-        float gravityMultiplier = float.Parse(GameObject.Find("Gravity Multiplier").transform.GetComponent<TMP_InputField>().text);
-        float frictionMultiplier = float.Parse(GameObject.Find("Friction").transform.GetComponent<TMP_InputField>().text);
-        float bounceMultiplier = float.Parse(GameObject.Find("Bounciness").transform.GetComponent<TMP_InputField>().text);
+        // The three settings fields are parsed every frame. One that holds no number yet, such as an
+        // empty field, gives the last number it held.
+        Settings settings = GameObject.Find("Main").transform.GetComponent<Settings>();
+        float gravityMultiplier = float.TryParse(GameObject.Find("Gravity Multiplier").transform.GetComponent<TMP_InputField>().text, out float typedGravity) ? typedGravity : settings.gravityMult;
+        float frictionMultiplier = float.TryParse(GameObject.Find("Friction").transform.GetComponent<TMP_InputField>().text, out float typedFriction) ? typedFriction : settings.frictionMult;
+        float bounceMultiplier = float.TryParse(GameObject.Find("Bounciness").transform.GetComponent<TMP_InputField>().text, out float typedBounciness) ? typedBounciness : settings.bouncinessMult;
         rb.gravityScale = gravity * gravityMultiplier;
         rb.mass = mass;
-        // A new material is built every frame, so the current settings always apply without
-        // needing a change check.
-        PhysicsMaterial2D physicsMaterial = new PhysicsMaterial2D();
+        // The material, made on the first frame, is refilled every frame, so the current settings
+        // always apply without needing a change check.
+        if (physicsMaterial == null)
+        {
+            physicsMaterial = new PhysicsMaterial2D();
+        }
 
 
         physicsMaterial.friction = friction * frictionMultiplier;

@@ -59,6 +59,9 @@ public class EditorTests
         Assert.Equal(3, s.width);
         Assert.Equal(new Vector2(3, 1), s.GetComponent<SpriteRenderer>().size);
         Assert.True(s.GetComponent<Collider2D>().isTrigger);
+        Assert.DoesNotContain("Exception", Play.Run(null, "type width", "type height -", "type mass 7", "frames 1"));
+        Assert.Equal(new Vector2(3, 1), new Vector2(s.width, s.height));
+        Assert.Equal(7, s.mass);
         Play.Run(null, "down 1", "up 1", "frames 1");
         Assert.True(GameObject.Find("Main").GetComponent<Edit>().selectedItem == null);
         Assert.True(GameObject.Find("editSquare") == null);
@@ -87,14 +90,21 @@ public class EditorTests
     [Fact]
     public void MultipliersChangeEveryBodyAndNegativeMaterialFieldsGoBackToZero()
     {
-        Play.Open(Play.NewData(), square, "drag -6 4 -2 1", "type Gravity Multiplier 3", "type Friction 2", "type Bounciness -1", "frames 1");
-        foreach (string name in new[] { "Square(Clone)", "Circle(Clone)" })
-        {
-            Rigidbody2D body = Placed(name).Single().GetComponent<Rigidbody2D>();
-            Assert.Equal(6, body.gravityScale);
-            Assert.Equal(1.2f, body.sharedMaterial.friction, 4);
-        }
+        string others = string.Join(",", new[] { "missile", "tnt", "orangeCar" }.Select((type, i) => Entry(new Object { type = type, x = 4 + 3 * i, y = 1, size = 1, gravity = 2, mass = 5, friction = 0.6f })));
+        Play.Open(Play.NewData(), square + "," + others, "drag -6 4 -2 1", "type Gravity Multiplier 3", "type Friction 2", "type Bounciness -1", "frames 1");
+        string[] names = { "Square(Clone)", "Circle(Clone)", "Missile(Clone)", "TNT(Clone)", "Orange Car(Clone)" };
+        Rigidbody2D[] bodies = names.Select(name => Placed(name).Single().GetComponent<Rigidbody2D>()).ToArray();
+        PhysicsMaterial2D[] materials = bodies.Select(body => body.sharedMaterial).ToArray();
         Assert.Equal("0", Play.Find<TMPro.TMP_InputField>("Bounciness").text);
+        // A field that holds no number yet keeps the last multiplier, and each body keeps its one material.
+        Assert.DoesNotContain("Exception", Play.Run(null, "type Gravity Multiplier", "type Friction -", "type Bounciness -1", "frames 2"));
+        Assert.Equal("0", Play.Find<TMPro.TMP_InputField>("Bounciness").text);
+        for (int i = 0; i < bodies.Length; i++)
+        {
+            Assert.Equal(6, bodies[i].gravityScale);
+            Assert.Equal(1.2f, bodies[i].sharedMaterial.friction, 4);
+            Assert.Same(materials[i], bodies[i].sharedMaterial);
+        }
     }
 
     [Fact]

@@ -182,9 +182,15 @@ public class SimulationTests
     public void JointsJoinTheBodiesUnderTheirHandlesAndTheGroundDropsStaleOnes()
     {
         string layout = Entry(Tnt(0, 0, false, 0)) + "," + Entry(Square(0.9f, 0, 0)) + "," + Entry(new Object { type = "fixedJoint", x1 = 0, y1 = 0, x2 = 0.9f, y2 = 0 })
-            + "," + Entry(Square(-4, -2, 0)) + "," + Entry(new Object { type = "hingeJoint", x1 = -4, y1 = -4, x2 = -4, y2 = -2 });
-        Play.Open(Play.NewData(), layout, "press Play", "frames 5");
-        FixedJointController joint = Placed("Fixed Joint(Clone)").GetComponent<FixedJointController>();
+            + "," + Entry(Square(-4, -2, 0)) + "," + Entry(new Object { type = "hingeJoint", x1 = -4, y1 = -4, x2 = -4, y2 = -2 })
+            + "," + Entry(Square(4, 0, 0)) + "," + Entry(new Object { type = "fixedJoint", x1 = 4, y1 = 0, x2 = 6, y2 = 3 });
+        string output = Play.Open(Play.NewData(), layout, "press Play", "frames 5");
+        FixedJointController[] joints = GameObject.FindGameObjectsWithTag("Object").Select(g => g.GetComponent<FixedJointController>()).Where(j => j != null && j.type == "fixedJoint").ToArray();
+        FixedJointController joint = joints[0];
+        // A handle over nothing is joined to nothing, and its joint stays.
+        Assert.DoesNotContain("not working", output);
+        Assert.Equal(new Vector2(4, 0), joints[1].fx1.connectedBody.position);
+        Assert.Null(joints[1].fx2.connectedBody);
         Assert.Equal(Placed("TNT(Clone)").GetComponent<Rigidbody2D>(), joint.fx1.connectedBody);
         Assert.Equal(joint.body1.GetComponent<Rigidbody2D>(), joint.fx1.connectedBody.GetComponent<FixedJoint2D>().connectedBody);
         GameObject ground = GameObject.Find("Ground");
