@@ -57,7 +57,7 @@ public class Add : MonoBehaviour
                   // they skip the plain spawn at the cursor and are created at the origin below.
                   if(!(selectedItem.transform.name.Contains("Joint")) && !(item.transform.name.Contains("Portal")))
                   {
-                        newItem =  Instantiate(item, new Vector2(mousePos.x, mousePos.y), Quaternion.identity) as GameObject;
+                        newItem =  Instantiate(item, new Vector2(mousePos.x, mousePos.y), Quaternion.identity);
                   }
                   if(selectedItem.transform.name.Contains("Fixed Joint"))
                   {
@@ -67,13 +67,13 @@ public class Add : MonoBehaviour
                         item.GetComponent<FixedJointController>().jointCords2 = new Vector2(mousePos.x,mousePos.y - 1);
                         // Pieces sit one unit above and below the click, e.g. a click at (3, 4)
                         // gives (3, 5) and (3, 3).
-                        newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity) as GameObject;
+                        newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity);
                   }
                   if(selectedItem.transform.name.Contains("Hinge Joint"))
                   {
                         item.GetComponent<FixedJointController>().jointCords1 = new Vector2(mousePos.x,mousePos.y + 1);
                         item.GetComponent<FixedJointController>().jointCords2 = new Vector2(mousePos.x,mousePos.y - 1);
-                        newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity) as GameObject;
+                        newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity);
                   }
                   if(selectedItem.transform.name.Contains("Portal"))
                   {
@@ -81,7 +81,7 @@ public class Add : MonoBehaviour
                       item.GetComponent<PortalController>().yCord1 = mousePos.y;
                       item.GetComponent<PortalController>().xCord2 = mousePos.x - 1;
                       item.GetComponent<PortalController>().yCord2 = mousePos.y;
-                      newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity) as GameObject;
+                      newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity);
                   }
                   // Set even when no branch spawned, so the drag block below expects newItem to
                   // have been assigned.
