@@ -52,36 +52,35 @@ public class Add : MonoBehaviour
            if(selectedItem != null)
            {
                   mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                  GameObject item = selectedItem;
                   // Joints and portals come as two-part prefabs positioned by their controller, so
                   // they skip the plain spawn at the cursor and are created at the origin below.
-                  if(!(selectedItem.transform.name.Contains("Joint")) && !(item.transform.name.Contains("Portal")))
+                  if(!(selectedItem.transform.name.Contains("Joint")) && !(selectedItem.transform.name.Contains("Portal")))
                   {
-                        newItem =  Instantiate(item, new Vector2(mousePos.x, mousePos.y), Quaternion.identity);
+                        newItem =  Instantiate(selectedItem, new Vector2(mousePos.x, mousePos.y), Quaternion.identity);
                   }
                   if(selectedItem.transform.name.Contains("Fixed Joint"))
                   {
                         // These writes go to the prefab asset itself, not a copy, so the values
                         // persist into every later instance until overwritten.
-                        item.GetComponent<FixedJointController>().jointCords1 = new Vector2(mousePos.x,mousePos.y + 1);
-                        item.GetComponent<FixedJointController>().jointCords2 = new Vector2(mousePos.x,mousePos.y - 1);
+                        selectedItem.GetComponent<FixedJointController>().jointCords1 = new Vector2(mousePos.x,mousePos.y + 1);
+                        selectedItem.GetComponent<FixedJointController>().jointCords2 = new Vector2(mousePos.x,mousePos.y - 1);
                         // Pieces sit one unit above and below the click, e.g. a click at (3, 4)
                         // gives (3, 5) and (3, 3).
-                        newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity);
+                        newItem =  Instantiate(selectedItem, new Vector2(0, 0), Quaternion.identity);
                   }
                   if(selectedItem.transform.name.Contains("Hinge Joint"))
                   {
-                        item.GetComponent<FixedJointController>().jointCords1 = new Vector2(mousePos.x,mousePos.y + 1);
-                        item.GetComponent<FixedJointController>().jointCords2 = new Vector2(mousePos.x,mousePos.y - 1);
-                        newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity);
+                        selectedItem.GetComponent<FixedJointController>().jointCords1 = new Vector2(mousePos.x,mousePos.y + 1);
+                        selectedItem.GetComponent<FixedJointController>().jointCords2 = new Vector2(mousePos.x,mousePos.y - 1);
+                        newItem =  Instantiate(selectedItem, new Vector2(0, 0), Quaternion.identity);
                   }
                   if(selectedItem.transform.name.Contains("Portal"))
                   {
-                      item.GetComponent<PortalController>().xCord1 = mousePos.x + 1;
-                      item.GetComponent<PortalController>().yCord1 = mousePos.y;
-                      item.GetComponent<PortalController>().xCord2 = mousePos.x - 1;
-                      item.GetComponent<PortalController>().yCord2 = mousePos.y;
-                      newItem =  Instantiate(item, new Vector2(0, 0), Quaternion.identity);
+                      selectedItem.GetComponent<PortalController>().xCord1 = mousePos.x + 1;
+                      selectedItem.GetComponent<PortalController>().yCord1 = mousePos.y;
+                      selectedItem.GetComponent<PortalController>().xCord2 = mousePos.x - 1;
+                      selectedItem.GetComponent<PortalController>().yCord2 = mousePos.y;
+                      newItem =  Instantiate(selectedItem, new Vector2(0, 0), Quaternion.identity);
                   }
                   // Set even when no branch spawned, so the drag block below expects newItem to
                   // have been assigned.
