@@ -33,8 +33,7 @@ public class TNT : MonoBehaviour
         {
             // Hitting objects always detonates. Hitting the ground only detonates when
             // explodeOnGround is set.
-            bool either = other.gameObject.tag == "Object" || explodeOnGround && (other.gameObject.tag == "Ground");
-            if (either == true)
+            if (other.gameObject.tag == "Object" || explodeOnGround && (other.gameObject.tag == "Ground"))
             {
                 if (GameObject.Find("Main").transform.GetComponent<Settings>().particles)
                 {
