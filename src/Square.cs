@@ -23,11 +23,11 @@ public class Square : MonoBehaviour
 
     public void StartPhysics()
     {
-        Rigidbody2D _rigidbody2D = transform.GetComponent<Rigidbody2D>();
+        Rigidbody2D rb = transform.GetComponent<Rigidbody2D>();
         // Sleep and WakeUp together clear any resting state before the body turns dynamic.
-        _rigidbody2D.Sleep();
-        _rigidbody2D.WakeUp();
-        _rigidbody2D.bodyType = RigidbodyType2D.Dynamic;
+        rb.Sleep();
+        rb.WakeUp();
+        rb.bodyType = RigidbodyType2D.Dynamic;
         physicsStarted = true;
     }
 
